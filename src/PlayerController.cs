@@ -10,6 +10,7 @@ public class PlayerController : MonoBehaviour {
     public Sprite angry;
     public Sprite nice;
     public GameObject shockwave;
+    private float calmAt;
 	
 	void Start () {
 	
@@ -29,8 +30,7 @@ public class PlayerController : MonoBehaviour {
         //Spacebar will make a loud noise and make an angry face
         if (Input.GetKeyDown("space"))
         {
-            // Each press starts its own coroutine, so overlapping screams are possible and an
-            // earlier one can restore the nice sprite while a later one is still running.
+            // Each press starts its own coroutine; only the last one restores the nice sprite.
             StartCoroutine(Scream());
         }
 
@@ -51,8 +51,10 @@ public class PlayerController : MonoBehaviour {
         //Switch sprites from nice to angry
         GetComponent<SpriteRenderer>().sprite = angry;
         //Make sprite angry for a second
+        calmAt = Time.time + 1;
         yield return new WaitForSeconds(1);
-        // Runs one second later even if another scream has started since.
-        GetComponent<SpriteRenderer>().sprite = nice;
+        // Unless another scream has started since.
+        if (Time.time >= calmAt)
+            GetComponent<SpriteRenderer>().sprite = nice;
     }
 }

@@ -30,6 +30,7 @@ public class Setup : MonoBehaviour {
     private Vector3 spawnLocation;
     private int score;
     private int fails;
+    private bool ended;
 
     // Initialize the spawning stream of incoming subjects
     public void Initialize()
@@ -89,8 +90,9 @@ public class Setup : MonoBehaviour {
         scoreText.text = score.ToString();
 
         //Call win function once enough subjects have been burned
-        if (fails + score >= spawnRate)
+        if (fails + score >= spawnRate && !ended)
         {
+            ended = true;
             Instantiate(victory, new Vector3(0, 3, 1), transform.rotation);
             replayButton.SetActive(true);
             exitButton.SetActive(true);
@@ -105,10 +107,18 @@ public class Setup : MonoBehaviour {
         failText.text = fails.ToString();
 
         //Call defeat function if too many mistakes are made
-        if (fails > spawnRate / 2f)
+        if (fails > spawnRate / 2f && !ended)
         {
-            // Nothing stops a later Score call from also showing victory after defeat.
+            ended = true;
             Instantiate(defeat, new Vector3(0, 3, 1), transform.rotation);
+            replayButton.SetActive(true);
+            exitButton.SetActive(true);
+        }
+        //else win if this was the last subject
+        else if (fails + score >= spawnRate && !ended)
+        {
+            ended = true;
+            Instantiate(victory, new Vector3(0, 3, 1), transform.rotation);
             replayButton.SetActive(true);
             exitButton.SetActive(true);
         }

@@ -158,8 +158,20 @@ public class JobTests {
 			Run(1);
 		}
 		Assert.Equal(tributes.Length / 2 + 1, fails);
-		Assert.Equal(0, Count("Victory"));
 		Assert.True(setup.replayButton.activeSelf && setup.exitButton.activeSelf);
+		foreach (var t in tributes.Skip(fails)) Into(t, t.tag);
+		Run(1);
+		Assert.Equal(0, Count("Victory"));
+
+		// The last one fails, with no more than half failed
+		Game.Init();
+		tributes = StartRound();
+		int half = tributes.Length / 2;
+		foreach (var t in tributes.Skip(half)) Into(t, t.tag);
+		Run(1);
+		foreach (var t in tributes.Take(half)) Into(t, t.tag == "Red" ? "Blue" : "Red");
+		Run(1);
+		Assert.Equal(1, Count("Victory"));
 	}
 
 	[Fact]
